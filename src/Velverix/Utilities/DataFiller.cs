@@ -420,8 +420,8 @@ namespace Velverix.Utilities
                         }
                     }
                     
-                    // Uses generic conversion from .NET fall back
-                    destination.Add(currentObject);
+                    // Uses generic conversion from .NET fall back, for example a JSON long to an int item
+                    destination.Add(Convert.ChangeType(currentObject, classType));
                 }   
             }
             catch(Exception e)
