@@ -30,6 +30,12 @@ namespace Velverix.Utilities.Tests
 		public int Size { get; set; }
 	}
 
+	public class Counted
+	{
+		public int[] counts;
+		public int total;
+	}
+
 	public class Matched
 	{
 		public int a;
@@ -85,6 +91,16 @@ namespace Velverix.Utilities.Tests
 			Assert.Equal("kept", sample.text);
 			Assert.Contains("Failed to set value of field: Int32", log);
 			Assert.Contains("Failed to convert value to enum: shade", log);
+
+			// Arrays are fixed size: a null one is not made and a set one is not cleared.
+			Counted counted = new Counted();
+			log = TestLog.Capture(() => DataFiller.Fill(counted, Parse(@"{""counts"": [1], ""total"": 1}")));
+			Assert.Null(counted.counts);
+			Assert.Equal(1, counted.total);
+			Assert.Contains("Failed to create list type: System.Int32[]", log);
+			counted.counts = new[] { 7 };
+			DataFiller.Fill(counted, Parse(@"{""counts"": [1]}"));
+			Assert.Equal(new[] { 7 }, counted.counts);
 		}
 
 		[Fact]

@@ -260,9 +260,19 @@ namespace Velverix.Utilities
                         // it that are held elsewhere stay valid.
                         if(destinationObject == null)
                         {
-                            // Create instance
-                            destinationObject = Activator.CreateInstance(info.Type);
-                            info.SetValue(classObject, destinationObject);
+                            // Create instance. An array or interface type has no parameterless
+                            // constructor, and a property may have no setter: the member is then
+                            // logged and skipped.
+                            try
+                            {
+                                destinationObject = Activator.CreateInstance(info.Type);
+                                info.SetValue(classObject, destinationObject);
+                            }
+                            catch(Exception e)
+                            {
+                                Console.WriteLine("Failed to create list type: " + classType + ", message: " + e.Message);
+                                continue;
+                            }
                         }
                         
                         // A list may arrive already parsed or as a JSON string, for example when
@@ -335,14 +345,15 @@ namespace Velverix.Utilities
 
         /// <summary>
         /// The source and destination are passed by ref but are not reassigned here. A null source
-        /// or destination returns false before anything is cleared.
+        /// or destination, or a fixed-size destination such as an array, returns false before
+        /// anything is cleared.
         /// </summary>
         private static bool FillList (ref System.Collections.IList source, ref System.Collections.IList destination, Type iListType)
         {
             if(source == null)
                 return false;
 
-            if(destination == null)
+            if(destination == null || destination.IsFixedSize)
                 return false;
 
             bool success = true;
@@ -416,6 +427,8 @@ namespace Velverix.Utilities
                             {
                                 Console.WriteLine("Failed to convert value to enum: " + classType + ", message: " + e.Message);
                                 success = false;
+                                // The item is skipped, and the other items are still filled.
+                                continue;
                             }
                         }
                     }
@@ -547,7 +560,12 @@ namespace Velverix.Utilities
             for (int i = 0; i < list.Count; i++)
             {
                 object value = list[i];
-                // A null item has no runtime type, so every item must be non-null.
+                // A null item has no runtime type, so it is added as it is.
+                if (value == null)
+                {
+                    destinationList.Add(null);
+                    continue;
+                }
                 Type classType = value.GetType();
                 // Strings are sealed and are added as they are. Class items are converted to
                 // dictionaries, or to JSON strings when the flag is set.
