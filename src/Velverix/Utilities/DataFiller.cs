@@ -41,10 +41,10 @@ namespace Velverix.Utilities
                 get
                 {
                     if(fieldInfo != null)
-                        return fieldInfo as MemberInfo;
+                        return fieldInfo;
 
                     if(propertyInfo != null)
-                        return propertyInfo as MemberInfo;
+                        return propertyInfo;
 
                     Debug.LogError("(Velverix) No info set!");
                     return null;
