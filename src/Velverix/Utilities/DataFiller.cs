@@ -177,8 +177,8 @@ namespace Velverix.Utilities
                 if(info.IsStatic == false)
                     dataInfo.Add(new DataInfo{Info = info});
             
-            PropertyInfo[] properites = t.GetProperties();
-            foreach(var info in properites)
+            PropertyInfo[] properties = t.GetProperties();
+            foreach(var info in properties)
                 dataInfo.Add(new DataInfo{Info = info});
 
             return dataInfo;
@@ -471,8 +471,8 @@ namespace Velverix.Utilities
                 if (info.IsStatic == false)
                     dataInfo.Add(new DataInfo { Info = info });
              
-            PropertyInfo[] properites = t.GetProperties();
-            foreach(var info in properites)
+            PropertyInfo[] properties = t.GetProperties();
+            foreach(var info in properties)
                 dataInfo.Add(new DataInfo { Info = info });
             
             bool success = true;
