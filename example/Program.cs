@@ -1,5 +1,5 @@
-// Plays the host's part on the Unity engine stand-in: makes a main camera, uses each job once and
-// prints what came back.
+// Plays the host's part on the Unity engine stand-in: makes a main camera, uses each utility once
+// and prints what came back.
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Velverix.Utilities.Tests
 {
-	public class EngineJobsTests
+	public class BuildVersionAndCoroutinerTests
 	{
 		[Fact]
 		public void ParseVersionFormatsTheNumberAndKeepsDefaultsForBadOrMissingParts()
